@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class StagingHelper : MonoBehaviour {
+
+	public MainScreen mainScreen;
+	public ButtonStateManager buttonStateManager;
+
+	void Start () {
+	}
+	public void TurnToFirstGameStatus() {
+	
+		var csma = GameObject.Find("CommonSceneManager").GetComponent<CommonSceneManager>();
+
+		buttonStateManager.Set(false);
+
+		csma.fader.FadeIn(() => {
+			buttonStateManager.Set(true); //once set true for fadein
+
+			var gsm = GameObject.Find("GameStateManager")
+				.GetComponent<GameStateManager>();
+			gsm.Reset();
+
+			SceneManager.LoadScene("Title");
+		});
+	}
+}
