@@ -28,7 +28,7 @@ public class CharaManager : SaveDataManager.PartialStore {
 
     [Conditional("LOCAL_DEBUG")]
     public static void LOG(string str, string prefix = "CHARA: ") {
-        Debug.Log(prefix + str);
+        UnityEngine.Debug.Log(prefix + str);
     }
 
     #region キャッシュ

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// <summary>
 /// アニメーションするイメージ.
 /// </summary>
-public class ImageAnimation : FrameAnimationUpdater {
+public class ImageAnimation : FrameAnimationBase {
 
 	/// <summary> 対象イメージ. </summary>
 	[HideInInspector] public Image image;

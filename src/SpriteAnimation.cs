@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// アニメーションするスプライト.
 /// </summary>
-public class SpriteAnimation : FrameAnimationUpdater {
+public class SpriteAnimation : FrameAnimationBase {
 
 	/// <summary> 対象スプライトレンダラー. </summary>
 	[HideInInspector] public SpriteRenderer sprRenderer;

@@ -35,7 +35,7 @@ public class VersionCheckLogic : ScriptableObject
 
     private string GetAppVersionCode_Android()
     {
-        return "-1";
+        return GetPackageInfo().Get<int>("versionCode").ToString();
     }
 
     /// <summary>
