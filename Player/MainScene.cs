@@ -355,6 +355,9 @@ public static partial class Scenes
 
 		iap.developSetting = s.develop;
 		iap.inventorySetting = s.inventory;
+		foreach (var pair in s.inventory.itemDefs.GetTable()) {
+			UnityEngine.Purchasing.PurchasingHost.SetProduct(pair.Key, pair.Value + " coins", pair.Value + "コイン / " + pair.Value + " coins", "¥" + pair.Value * 12 / 10);
+		}
 
 		staging.mainScreen = mainScreen;
 		staging.buttonStateManager = buttonState;

@@ -31,6 +31,20 @@ public static class Harness
 		Console.SetOut(output);
 		Scenes.Register();
 		EngineHost.LoadFirstScene("Title");
+		EngineHost.Step();
+	}
+
+	/// <summary>A data folder whose save says the game was launched once, so the next start skips the opening.</summary>
+	public static string LaunchedOnceDataDir()
+	{
+		var dir = NewDataDir();
+		EngineHost.ResetWorld();
+		EngineHost.DataPath = dir;
+		PreviewLabs.PlayerPrefs.EnableEncryption(true);
+		PreviewLabs.PlayerPrefs.Init();
+		PreviewLabs.PlayerPrefs.SetInt("launchCount", 1 ^ 4567);
+		PreviewLabs.PlayerPrefs.Flush();
+		return dir;
 	}
 
 	/// <summary>Start, tap the start button and wait for the main screen (or the opening scenario's end).</summary>
