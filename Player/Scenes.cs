@@ -52,6 +52,7 @@ public static partial class Scenes
 
 	static void Common(Settings s)
 	{
+		Ui.Obj("i18nReplaceManager").AddComponent<i18nReplaceManager>().developSetting = s.develop;
 		var manager = Ui.Obj("CommonSceneManager").AddComponent<CommonSceneManager>();
 		manager.versionCheckLogic = s.versionCheck;
 		manager.fello = manager.gameObject.AddComponent<FelloPush>();
