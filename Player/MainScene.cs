@@ -18,11 +18,11 @@ public static partial class Scenes
 		var myUtagePlayer = Ui.Obj("MyUtagePlayer").AddComponent<MyUtagePlayer>();
 		save.partialStores = new List<SaveDataManager.PartialStore> { mainSaveData, items, charaManager, myUtagePlayer };
 
+		var adManager = Ui.Obj("AdManager").AddComponent<AdManager>();
 		var lifeCycle = Ui.Obj("LifeCycleManager").AddComponent<LifeCycleManager>();
 		var gameState = Ui.Obj("GameStateManager").AddComponent<GameStateManager>();
 		var mainSceneManager = Ui.Obj("MainSceneManager").AddComponent<MainSceneManager>();
 		var levelHelper = Ui.Obj("LevelHelper").AddComponent<LevelHelper>();
-		var adManager = Ui.Obj("AdManager").AddComponent<AdManager>();
 		var iap = Ui.Obj("IAPManager").AddComponent<IAPManager>();
 		var staging = Ui.Obj("StagingHelper").AddComponent<StagingHelper>();
 		var buttonState = Ui.Obj("ButtonStateManager").AddComponent<ButtonStateManager>();
