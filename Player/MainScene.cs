@@ -304,7 +304,9 @@ public static partial class Scenes
 		lifeCycle.Debug_AppVersionText = Ui.Text("Text_AppVersion", testItems);
 		lifeCycle.Debug_AppBuildNumberText = Ui.Text("Text_AppBuildNumber", testItems);
 		var guide = Ui.Obj("dummy_layout_800x1200_guide", frontCanvas);
-		Ui.Obj("FontManager").AddComponent<FontManager>().searchTargets = new List<GameObject> { mainCanvas, frontCanvas };
+		var fonts = Ui.Obj("FontManager").AddComponent<FontManager>();
+		fonts.mainFont = new Font { name = "font_main" };
+		fonts.searchTargets = new List<GameObject> { mainCanvas, frontCanvas };
 		Ui.soundManager = null;
 
 		// References between the managers.

@@ -119,21 +119,37 @@ public static class Program
 	}
 
 	/// <summary>
-	/// Prints what a screen would show of the object: its active state and its components' visible values.
+	/// Prints what a screen would show of the object: its active state, its components' visible values, and where
+	/// they differ from the default its position, rotation, scale and alpha (sprites: also their sorting order and tint).
 	/// </summary>
 	public static void Show(GameObject go)
 	{
 		var line = new List<string> { go.name + (go.activeInHierarchy ? " (active)" : " (inactive)") };
 		foreach (var c in go.GetComponents<Component>()) {
-			if (c is Text) line.Add("text=\"" + ((Text)c).text + "\"");
+			if (c is Text) line.Add("text=\"" + ((Text)c).text + "\"" + (((Text)c).font != null ? " font=" + ((Text)c).font.name : ""));
 			else if (c is InputField) line.Add("input=\"" + ((InputField)c).text + "\"");
 			else if (c is Slider) line.Add("slider=" + ((Slider)c).value.ToString("0.##", CultureInfo.InvariantCulture));
 			else if (c is Button) line.Add("interactable=" + ((Button)c).interactable);
 			else if (c is Image && ((Image)c).sprite != null) line.Add("sprite=" + ((Image)c).sprite.name);
 			else if (c is SpriteRenderer && ((SpriteRenderer)c).sprite != null) line.Add("sprite=" + ((SpriteRenderer)c).sprite.name);
+			else if (c is AudioSource && ((AudioSource)c).clip != null) line.Add("clip=" + ((AudioSource)c).clip.name + " volume=" + ((AudioSource)c).volume.ToString("0.##", CultureInfo.InvariantCulture) + (((AudioSource)c).isPlaying ? " playing" : ""));
+			else if (c is CanvasGroup) line.Add("groupalpha=" + ((CanvasGroup)c).alpha.ToString("0.##", CultureInfo.InvariantCulture));
+			else if (c is Behaviour && !((Behaviour)c).enabled) line.Add(c.GetType().Name + "=off");
+			else if (c is KeyPressChecker) line.Add("pressed=" + KeyPressChecker.pressed);
+			else if (c is DebugCharaTransparentCheck) foreach (var fi in c.GetType().GetFields()) line.Add(fi.Name + "=" + fi.GetValue(c));
 			var state = c.GetType().GetProperty("state", BindingFlags.Public | BindingFlags.Instance);
 			if (state != null) line.Add("state=" + state.GetValue(c, null));
 		}
+		Func<float, string> f = v => v.ToString("0.##", CultureInfo.InvariantCulture);
+		var t = go.transform;
+		if (t.localPosition.x != 0 || t.localPosition.y != 0) line.Add("pos=(" + f(t.localPosition.x) + "," + f(t.localPosition.y) + ")");
+		if (t.localRotation.z != 0) line.Add("rot=" + f((float)(Math.Atan2(t.localRotation.z, t.localRotation.w) * 360 / Math.PI)));
+		if (t.localScale.x != 1 || t.localScale.y != 1) line.Add("scale=(" + f(t.localScale.x) + "," + f(t.localScale.y) + ")");
+		var sr = go.GetComponent<SpriteRenderer>();
+		var g = go.GetComponent<Graphic>();
+		if (sr != null) line.Add("alpha=" + f(sr.color.a * sr.material.color.a) + " order=" + sr.sortingOrder
+			+ (sr.color.r + sr.color.g + sr.color.b < 3 ? " rgb=" + f(sr.color.r) + "," + f(sr.color.g) + "," + f(sr.color.b) : ""));
+		else if (g != null && g.color.a != 1) line.Add("alpha=" + f(g.color.a));
 		Console.WriteLine(string.Join(" ", line));
 	}
 }

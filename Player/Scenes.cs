@@ -31,7 +31,7 @@ public static partial class Scenes
 		sound.bgmSource = Ui.Add<AudioSource>("BGM", sound.gameObject);
 		manager.simpleSoundManager = sound;
 
-		var effects = Ui.Obj("Main Camera");
+		var effects = Ui.Obj("MainCamera");
 		manager.glitchFx = effects.AddComponent<GlitchFx>();
 		manager.noiseFx = effects.AddComponent<UnityStandardAssets.ImageEffects.NoiseAndScratches>();
 		manager.noiseTween = effects.AddComponent<uTools.uTweenFloat>();
@@ -88,7 +88,7 @@ public static partial class Scenes
 		maintenance.closeI18nText = Settings.Text("閉じる", "Close");
 		manager.panelMaintenanceModeText = Ui.Text("Text", maintenancePanel.gameObject, "メンテナンス中です。[[maintenanceModeText_ja]]");
 		var maintenanceClose = Ui.Button("Button_maintenanceClose", maintenancePanel.gameObject, maintenance.Close);
-		maintenance.closeButtonText = Ui.Text("Text", maintenanceClose.gameObject);
+		maintenance.closeButtonText = Ui.I18n("Text", maintenanceClose.gameObject, "閉じる", "Close").GetComponent<Text>();
 		manager.panelIsMaintenanceMode = maintenance;
 
 		var versionPanel = Ui.Panel("Panel_NewVersion", canvas, s, false);

@@ -104,7 +104,7 @@ public class Settings
 		return EngineHost.CreateAsset<i18nTextSetting>(t => { t.ja = ja; t.en = en; });
 	}
 
-	static DirectionSetting Direction(string prefix, int frames)
+	static DirectionSetting Direction(string prefix, int frames, bool right = false)
 	{
 		Func<string, List<Sprite>> list = side => {
 			var sprites = new List<Sprite>();
@@ -115,7 +115,7 @@ public class Settings
 		};
 		return EngineHost.CreateAsset<DirectionSetting>(d => {
 			d.left = list("left");
-			d.right = new List<Sprite>();
+			d.right = right ? list("right") : new List<Sprite>();
 			d.up = list("up");
 			d.down = list("down");
 			d.duration = 6;
@@ -140,8 +140,9 @@ public class Settings
 	{
 		var p = "chara" + lv;
 		return EngineHost.CreateAsset<MaterialCharaSetting>(m => {
-			m.wait = Direction(p + "_wait", 2);
-			m.walk = Direction(p + "_walk", 2);
+			// Characters do not mirror their sprites as the mutant does, so they have right frames.
+			m.wait = Direction(p + "_wait", 2, true);
+			m.walk = Direction(p + "_walk", 2, true);
 			m.damageSprite = Art.Sprite(p + "_damage");
 			m.deadSprite = Art.Sprite(p + "_dead");
 			m.size = new Vector2(1, 1);

@@ -279,7 +279,7 @@ public class Inventory : MonoBehaviour {
 
 	public void UseItem() {
 		panelItemUseConfirm.Close(() => {
-			Close();
+			gameObject.SetActive(false);
 		});
 
 		itemManager.itemSettings[latestUseItemID-1].balance -= 1; //使用数を減らす

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class i18nText : MonoBehaviour {
 	public i18nTextSetting setting;
 
-	void OnEnable() {
+	void Awake() {
 		GetComponent<Text>().text = GetCurrentLangDefault();
 	}
 

@@ -1,5 +1,6 @@
-// Stand-in for ChartboostSDK (rewarded video ad SDK): a cached location's video completes with Reward, an uncached one fails to load.
+// Stand-in for ChartboostSDK (rewarded video ad SDK): a cached location's video plays for a second and a half, then completes with Reward; an uncached one fails to load.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -66,15 +67,27 @@ namespace ChartboostSDK
 					didFailToLoadRewardedVideo(location, CBImpressionError.NoAdFound);
 				return;
 			}
-			Debug.Log("Chartboost: rewarded video " + location + " played, reward " + Reward);
-			if (CachingWorks)
-				cached.Add(location);
-			if (didCompleteRewardedVideo != null)
-				didCompleteRewardedVideo(location, Reward);
-			if (didCloseRewardedVideo != null)
-				didCloseRewardedVideo(location);
-			if (didDismissRewardedVideo != null)
-				didDismissRewardedVideo(location);
+			Debug.Log("Chartboost: rewarded video " + location + " playing");
+			var player = new GameObject("ChartboostVideo").AddComponent<VideoPlayer>();
+			player.StartCoroutine(player.Play(location));
+		}
+
+		class VideoPlayer : MonoBehaviour
+		{
+			public IEnumerator Play(CBLocation location)
+			{
+				yield return new WaitForSeconds(1.5f);
+				Debug.Log("Chartboost: rewarded video " + location + " played, reward " + Reward);
+				if (CachingWorks)
+					cached.Add(location);
+				if (didCompleteRewardedVideo != null)
+					didCompleteRewardedVideo(location, Reward);
+				if (didCloseRewardedVideo != null)
+					didCloseRewardedVideo(location);
+				if (didDismissRewardedVideo != null)
+					didDismissRewardedVideo(location);
+				Destroy(gameObject);
+			}
 		}
 	}
 }
