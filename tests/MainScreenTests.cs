@@ -130,8 +130,9 @@ public class MainScreenTests
 		Assert.Equal(Mutant.State.attack, mutant.state);
 		Assert.Contains("_attack_", mutant.rtfHelper.sprite.name);
 		Assert.Equal("se_attack", mutant.audioSource.clip.name);
-		Assert.Equal("chara1_damage", c.rtfHelper.sprite.name);
 		t = Time.time;
+		EngineHost.RunFor(0.2f);
+		Assert.Equal((S.damage, "chara1_damage"), (c.state, c.rtfHelper.sprite.name));
 		Harness.Until(() => c.state == S.dead);
 		Assert.True(Time.time - t > 0.45f);
 		Assert.Equal("chara1_dead", c.rtfHelper.sprite.name);

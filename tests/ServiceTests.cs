@@ -185,7 +185,7 @@ public class ServiceTests
 		H.Tap("Button_buy1");
 		H.Tap("Button_buy1");
 		H.Tap("Button_buy1");
-		Assert.Equal(("44 coins", "Owned 3 / 100 coins", false), (Text("Text_Coin"), Text("Text_Item1"), H.Find<Button>("Button_buy1").interactable));
+		Assert.Equal(("44 coins", "Owned 3 / 100 coins", false), (Text("Text_Coin"), Text("Text_Item1"), H.Find<UnityEngine.EventSystems.EventTrigger>("Button_buy1").enabled));
 		Assert.DoesNotContain("cannot buyable", H.Log);
 
 		Open("Button_use3", "Panel_UseConfirm");
