@@ -53,25 +53,21 @@ public static partial class Scenes
 	static void Common(Settings s)
 	{
 		Ui.Obj("i18nReplaceManager").AddComponent<i18nReplaceManager>().developSetting = s.develop;
-		var manager = Ui.Obj("CommonSceneManager").AddComponent<CommonSceneManager>();
-		manager.versionCheckLogic = s.versionCheck;
-		manager.fello = manager.gameObject.AddComponent<FelloPush>();
-
-		var parser = manager.gameObject.AddComponent<ServerSideDefParser>();
+		// The manager's component is added last, so the panels' own Start runs before it closes them.
+		var managerObject = Ui.Obj("CommonSceneManager");
+		var fello = managerObject.AddComponent<FelloPush>();
+		var parser = managerObject.AddComponent<ServerSideDefParser>();
 		parser.developSetting = s.develop;
 		parser.urlForRelease = s.defsUrl;
 		parser.urlForDebug = s.defsUrl;
-		manager.serverSideDefParser = parser;
 
-		manager.fader = Ui.Fader("Fader_Common", null);
-
+		var fader = Ui.Fader("Fader_Common", null);
 		var canvas = Ui.Obj("Canvas_Common");
-		manager.hidePanelSearchBase = canvas;
 
 		var loadingPanel = Ui.Panel("Panel_NowLoading", canvas, s, false);
 		Ui.Add<Image>("loadingicon", loadingPanel.gameObject).sprite = Art.Sprite("loadingicon");
 		Ui.Button("Button_cancel", loadingPanel.gameObject);
-		manager.panelNowLoading = loadingPanel.gameObject.AddComponent<PanelNowLoading>();
+		var loading = loadingPanel.gameObject.AddComponent<PanelNowLoading>();
 
 		var errorPanel = Ui.Panel("Panel_NetworkError", canvas, s);
 		var error = errorPanel.gameObject.AddComponent<PanelNetworkError>();
@@ -79,23 +75,21 @@ public static partial class Scenes
 		error.panel = errorPanel;
 		Ui.I18n("Text", errorPanel.gameObject, "通信できませんでした。接続を確認してください。", "Could not connect. Please check the network.");
 		Ui.Button("Button_networkErrorClose", errorPanel.gameObject, error.Close);
-		manager.panelNetworkError = error;
 
 		var maintenancePanel = Ui.Panel("Panel_Maintenance", canvas, s, false);
 		var maintenance = maintenancePanel.gameObject.AddComponent<PanelIsMaintenanceMode>();
-		maintenance.fader = manager.fader;
+		maintenance.fader = fader;
 		maintenance.backToTitleI18nText = Settings.Text("タイトルへ", "Back to title");
 		maintenance.closeI18nText = Settings.Text("閉じる", "Close");
-		manager.panelMaintenanceModeText = Ui.Text("Text", maintenancePanel.gameObject, "メンテナンス中です。[[maintenanceModeText_ja]]");
+		var maintenanceText = Ui.Text("Text", maintenancePanel.gameObject, "メンテナンス中です。[[maintenanceModeText_ja]]");
 		var maintenanceClose = Ui.Button("Button_maintenanceClose", maintenancePanel.gameObject, maintenance.Close);
 		maintenance.closeButtonText = Ui.I18n("Text", maintenanceClose.gameObject, "閉じる", "Close").GetComponent<Text>();
-		manager.panelIsMaintenanceMode = maintenance;
 
 		var versionPanel = Ui.Panel("Panel_NewVersion", canvas, s, false);
 		var version = versionPanel.gameObject.AddComponent<PanelIsNewVersionRequired>();
 		version.developSetting = s.develop;
 		version.buildSetting = s.build;
-		version.fader = manager.fader;
+		version.fader = fader;
 		version.toGooglePlayI18nText = Settings.Text("Google Playへ", "To Google Play");
 		version.toAppleAppStoreI18nText = Settings.Text("App Storeへ", "To the App Store");
 		version.backToTitleI18nText = maintenance.backToTitleI18nText;
@@ -105,6 +99,17 @@ public static partial class Scenes
 		version.toApplicationButtonText = Ui.Text("Text", store.gameObject);
 		var versionClose = Ui.Button("Button_newVersionClose", versionPanel.gameObject, version.Close);
 		version.closeButtonText = Ui.Text("Text", versionClose.gameObject);
+
+		var manager = managerObject.AddComponent<CommonSceneManager>();
+		manager.versionCheckLogic = s.versionCheck;
+		manager.fello = fello;
+		manager.serverSideDefParser = parser;
+		manager.fader = fader;
+		manager.hidePanelSearchBase = canvas;
+		manager.panelNowLoading = loading;
+		manager.panelNetworkError = error;
+		manager.panelIsMaintenanceMode = maintenance;
+		manager.panelMaintenanceModeText = maintenanceText;
 		manager.panelIsNewVersionRequired = version;
 	}
 }
