@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-	static void Main(Settings s)
+	static void MainScene(Settings s)
 	{
 		// Made first so its Start loads the save before the others start.
 		var save = Ui.Obj("SaveDataManager").AddComponent<SaveDataManager>();

@@ -18,7 +18,7 @@ public static partial class Scenes
 		settings = new Settings();
 		EngineHost.RegisterScene("Title", () => Title(settings));
 		EngineHost.RegisterScene("Common", () => Common(settings));
-		EngineHost.RegisterScene("Main", () => Main(settings));
+		EngineHost.RegisterScene("Main", () => MainScene(settings));
 	}
 
 	static void Title(Settings s)
