@@ -234,17 +234,11 @@ public class AdManager : MonoBehaviour
 				// interstitial
 				RequestInterstitial();
 
-				// Called when the ad is closed.
-				adMobInterstitial.AdClosed += delegate (object sender, System.EventArgs args)
-				{
-					adMobInterstitial.Destroy();
-					RequestInterstitial();
-				};
-
 				// iMobile : インタースティシャルに使用
 #if UNITY_IOS
 				if (imobileTestAdMode)
 				{
+					imobilePublisherID = AdConsts.imobileTestAds.iOS.PUBLISHER_ID;
 					media = AdConsts.imobileTestAds.iOS.MEDIA_ID;
 					fullscreenSpotID = AdConsts.imobileTestAds.iOS.INTERSTITIAL_SPOT_ID;
 				}
@@ -384,6 +378,13 @@ public class AdManager : MonoBehaviour
 
 		// InterstitialAd インスタンスを作成
 		adMobInterstitial = new GoogleMobileAds.Api.InterstitialAd(admobInterstitialUnitID);
+
+		// Called when the ad is closed.
+		adMobInterstitial.AdClosed += delegate (object sender, System.EventArgs args)
+		{
+			adMobInterstitial.Destroy();
+			RequestInterstitial();
+		};
 
 		// InterstitialAd に 広告リクエストを渡してロードを始める
 		adMobInterstitial.LoadAd(request);

@@ -9,6 +9,7 @@ public class FrameAnimationBase : MonoBehaviour {
 	public bool looping = false;
 	private bool _isPlaying = false;
 	private bool started = false;
+	private IEnumerator routine;
 
 	public List<Sprite> _sprites = new List<Sprite> ();
 	public List<Sprite> sprites {
@@ -47,14 +48,17 @@ public class FrameAnimationBase : MonoBehaviour {
 		_isPlaying = true;
 		_currentFrame = 0;
 		// Coroutines cannot start on an inactive object, so Play then only sets the flag.
-		if ( gameObject.activeInHierarchy ) {
-			StartCoroutine (AnimationUpdate ());
+		if ( gameObject.activeInHierarchy && !started ) {
+			StartCoroutine (routine = AnimationUpdate ());
 		}
 	}
 
 	public void Stop () {
 		_isPlaying = false;
 		started = false;
+		if ( routine != null ) {
+			StopCoroutine (routine);
+		}
 	}
 
 	public virtual void Updater (Sprite sprite) {
@@ -80,7 +84,7 @@ public class FrameAnimationBase : MonoBehaviour {
 		}
 		started = false;
 		if ( _isPlaying ) {
-			StartCoroutine(AnimationUpdate());
+			StartCoroutine(routine = AnimationUpdate());
 		}
 	}
 }

@@ -65,7 +65,7 @@ public class LifeCycleManager : MonoBehaviour
 
     /// <summary>
     /// Null until PlayMainBGMWhenCommonSceneLoaded finds the Common scene, so stop actions before
-    /// then only log a warning.
+    /// then only save and log a warning.
     /// </summary>
     CommonSceneManager csm
     {
@@ -198,11 +198,11 @@ public class LifeCycleManager : MonoBehaviour
     /// </summary>
     private void SetApplicationStopActions()
     {
+        // 1. 画面停止時はセーブデータを保存
+        saveDataManager.Save();
+
         if (charaManager != null && csm != null)
         {
-            // 1. 画面停止時はセーブデータを保存
-            saveDataManager.Save();
-
             // 次のMAXキャラ最大までの秒数を取得
             var nextSec = charaManager.GetNextFullCharaSec();
             // Zero means there is no pending full time, so no notification is scheduled.

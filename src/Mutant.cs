@@ -229,8 +229,7 @@ public class Mutant : MonoBehaviour {
                     if (onEatCallback != null) { onEatCallback(); }
 
                     // eatWait is not listed in isAction, so the wait timer and walk updates do not
-                    // ignore it. The coroutine is not stopped by a state change and will still
-                    // force eat later.
+                    // ignore it. The coroutine moves on to eat only if the state is still eatWait.
                     StartCoroutine(eatWaitCoroutine());
                     break;
 
@@ -372,7 +371,10 @@ public class Mutant : MonoBehaviour {
     IEnumerator eatWaitCoroutine()
     {
         yield return new WaitForSeconds(setting.eatWaitSec);
-        state = State.eat;
+        if (state == State.eatWait)
+        {
+            state = State.eat;
+        }
     }
 
 

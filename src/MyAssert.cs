@@ -54,7 +54,7 @@ public static class MyAssert
 	[Conditional("UNITY_EDITOR"), Conditional("DEVELOPMENT_BUILD")]
 	public static void AreNotEqual(object target1, object target2, ScriptableObject selfobj = null) {
 #if UNITY_EDITOR || DEVELOPMENT_BUILD
-		if (target1 == target2) {
+		if (!object.Equals(target1, target2)) {
 			return;
 		}
 

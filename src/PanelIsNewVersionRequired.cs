@@ -32,11 +32,11 @@ public class PanelIsNewVersionRequired : MonoBehaviour
     private System.Action onTitleReturned;
 
     /// <summary>
-    /// Start sets the plain close label; Open overwrites it with the mode-dependent label.
+    /// Start and Open set the mode-dependent close label.
     /// </summary>
     void Start()
     {
-        closeButtonText.text = closeI18nText.Get();
+        closeButtonText.text = returnToTitleMode ? backToTitleI18nText.Get() : closeI18nText.Get();
     }
 
     void Awake()

@@ -85,7 +85,7 @@ public class RespawnLogicVer2_0_0 : RespawnLogic {
     if (boostStartUnixtime != -1) {
       // Boosted seconds are added on top of real time, so a 2x boost moves the schedule forward 2
       // s per real second. The ratio is truncated to an int.
-      boostSec = (int)(Utils.GetUnixTime() - boostStartUnixtime) * (int)item.currentBoostRatio;
+      boostSec = (int)(Utils.GetUnixTime() - boostStartUnixtime) * ((int)item.currentBoostRatio - 1);
     }
     return GetCurrentExistCountByElapsedTime(elapseSums, (int)(Utils.GetUnixTime() - respawnBaseTime) + boostSec);
   }

@@ -29,11 +29,11 @@ public class ServerSideDefApplier : MonoBehaviour {
 
 	void Start() {
 		if (autoStart) {
-			intervalEnable = true;
 			StartCheckInterval();
 		}
 	}
 	public void StartCheckInterval() {
+		intervalEnable = true;
 		StartCoroutine(ServerSideDefCheck());
 	}
 
@@ -79,6 +79,9 @@ public class ServerSideDefApplier : MonoBehaviour {
 		//サーバ上の定義ファイルをパースし、取得する
 		mainSceneManager.commonSceneManager.serverSideDefParser.Get(
 			parsed => {
+				if (parsed == null) {
+					return;
+				}
 
 				foreach (var kv in parsed) {
 					foreach (string val in kv.Value) {

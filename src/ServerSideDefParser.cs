@@ -45,7 +45,11 @@ public class ServerSideDefParser : MonoBehaviour {
 	private void InitComponent(){
 		if(this.componentInited){ return; }
 
+#if UNITY_IOS && !UNITY_EDITOR
+		this._serverSideDefsURL = this.developSetting.debugMode ? this.urlForDebug.iOS : this.urlForRelease.iOS;
+#else
 		this._serverSideDefsURL = this.developSetting.debugMode ? this.urlForDebug.android : this.urlForRelease.android;
+#endif
 		
 		this.componentInited = true;
 	}
@@ -84,6 +88,12 @@ public class ServerSideDefParser : MonoBehaviour {
 		while (!www.isDone) {
 			if (onUpdate != null) { onUpdate(www.progress); }
 			yield return null;
+		}
+
+		// 取得失敗時は null を渡す.
+		if (!string.IsNullOrEmpty(www.error)) {
+			onComplete(null);
+			yield break;
 		}
 
 		// 取得エラー発生時の処理.
@@ -126,7 +136,7 @@ public class ServerSideDefParser : MonoBehaviour {
 			}
 
 			// 指定された列数.
-			var words = trimmed.Split(new char[]{':'});
+			var words = trimmed.Split(new char[]{':'}, 2);
 			if (words.Length != 2) {
 				raise(line);
 				continue;

@@ -141,6 +141,12 @@ public class TitleSceneManager : MonoBehaviour
         // A key may carry several values, and each is checked. Any return inside this callback
         // cancels the load. Only finishing both loops starts it.
         csm.serverSideDefParser.Get ((parsed) => {
+            if (parsed == null) {
+                csm.panelNowLoading.Close ();
+                csm.panelNetworkError.Open ();
+                simpleSoundManager.PlayBGM (titleBGM, titleBGMVolume);
+                return;
+            }
             foreach (var item in parsed) {
                 for (var i = 0; i < item.Value.Count; i++) {
                     var val = item.Value [i];

@@ -12,11 +12,19 @@ public class VersionCheckLogic : ScriptableObject
 
     public string GetAppVersion()
     {
+#if UNITY_EDITOR
+        return editorAppVersionString;
+#else
         return GetAppVersionName_Android();
+#endif
     }
     public string GetBuildNumberString()
     {
+#if UNITY_EDITOR
+        return editorBuildString;
+#else
         return GetAppVersionCode_Android();
+#endif
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -371,5 +372,24 @@ public class MainScreenTests
 			c._state = live;
 			Assert.Throws<UnityException>(() => c.state = S.respawn);
 		}
+	}
+
+	[Fact]
+	public void FrameAnimationRestartedWithinAFrameKeepsOneChainOfFrames()
+	{
+		EngineHost.ResetWorld();
+		SpriteAnimation anim = null;
+		EngineHost.Build("Test", () => {
+			anim = new GameObject("anim").AddComponent<SpriteAnimation>();
+			anim.looping = true;
+			anim.intervalSec = 0.2f;
+			anim._sprites = new List<Sprite> { Art.Sprite("a"), Art.Sprite("b") };
+		});
+		anim.Play();
+		EngineHost.RunFor(0.1f);
+		anim.Stop();
+		anim.Play();
+		EngineHost.RunFor(1.05f);
+		Assert.InRange(anim.currentFrame, 4, 6);
 	}
 }

@@ -250,7 +250,12 @@ public class ServiceTests
 	{
 		ToMain(H.LaunchedOnceDataDir(), "# served\nMaintenanceMode: OFF\nNewsURL: https|||//example.com/n.html\nMovieReward: OFF\nSerialCodeItem: ON\n"
 			+ "coin77: " + Sha("SEVENTY-SEVEN") + "\nboost3: " + Sha("THIRD-BOOST") + "\nno colon here\n",
-			() => Get<ServerSideDefApplier>("ServerSideDefApplier").serverSideDefCheckIntervalSec = 0.5f);
+			() => {
+				var applier = Get<ServerSideDefApplier>("ServerSideDefApplier");
+				applier.serverSideDefCheckIntervalSec = 0.5f;
+				applier.autoStart = false;
+				applier.StartCheckInterval();
+			});
 		H.Until(() => SerialPanel.remoteItemSerials.Count > 0);
 		Assert.True(H.Active("Button_serial") && !H.Active("Button_movie"));
 		Assert.Equal((77, "boost3"), (SerialPanel.remoteCoinSerials[Sha("SEVENTY-SEVEN")], SerialPanel.remoteItemSerials[Sha("THIRD-BOOST")]));
@@ -348,6 +353,9 @@ public class ServiceTests
 		for (var i = 0; i < 3; i++)
 			Assert.False(ads.CountUpAndShowFullscreenAd(Scene.KawarabanComplete));
 		Assert.Equal(1, Count(show));
+		ads.ShowFullScreenAd();
+		ads.ShowFullScreenAd();
+		Assert.Equal(3, Count(show));
 	}
 
 	// Rules and error paths under the jobs above.
@@ -384,10 +392,9 @@ public class ServiceTests
 		Dictionary<string, List<string>> parsed = null;
 		parser.Get(url, p => parsed = p);
 		H.Until(() => parsed != null);
-		Assert.Equal("Key=a,b;Url=https|||//x", string.Join(";", parsed.Select(kv => kv.Key + "=" + string.Join(",", kv.Value))));
-		Assert.Equal(2, Count("Analytics CustomEvent ERROR {functionName=GetServerSideDefs()"));
+		Assert.Equal("Key=a,b;A=b: c;Url=https|||//x", string.Join(";", parsed.Select(kv => kv.Key + "=" + string.Join(",", kv.Value))));
+		Assert.Equal(1, Count("Analytics CustomEvent ERROR {functionName=GetServerSideDefs()"));
 		Assert.Contains("line=NoColon,", H.Log);
-		Assert.Contains("line=A: b: c,", H.Log);
 
 		Scenes.settings.develop.debugMode = true;
 		parsed = null;
@@ -395,7 +402,7 @@ public class ServiceTests
 		H.Until(() => H.Log.Contains("UnityException: GetServerSideDefs() : 不正な書式です。\nline=NoColon"));
 		EngineHost.RunFor(0.1f);
 		Assert.Null(parsed);
-		Assert.Equal(2, Count("Analytics CustomEvent ERROR"));
+		Assert.Equal(1, Count("Analytics CustomEvent ERROR"));
 	}
 
 	[Fact]

@@ -12,7 +12,7 @@ public class StartTests
 	internal static void Defs(string text)
 	{
 		var path = Path.Combine(Harness.NewDataDir(), "defs.txt");
-		File.WriteAllText(path, text);
+		if (text != null) File.WriteAllText(path, text);
 		Scenes.settings.defsUrl.android = new Uri(path).AbsoluteUri;
 	}
 
@@ -71,6 +71,7 @@ public class StartTests
 	[Theory]
 	[InlineData("MaintenanceModeText: 12時まで\nMaintenanceMode: ON\n", "Panel_Maintenance")]
 	[InlineData("MaintenanceMode: OFF\nRequireVersion: 1.0.1\n", "Panel_NewVersion")]
+	[InlineData(null, "Panel_NetworkError")]
 	public void ServerStopsTheStartWithItsPanel(string defs, string panel)
 	{
 		Harness.Start();
@@ -135,6 +136,16 @@ public class StartTests
 	[Fact]
 	public void InterruptedScenarioResumes()
 	{
+		var fresh = Harness.NewDataDir();
+		Harness.Start(fresh);
+		Harness.Until(() => Harness.Active("Button_start"));
+		Harness.Tap("Button_start");
+		Harness.Until(() => Harness.Log.Contains("opening scenario played"));
+		EngineHost.SendQuit();
+		Harness.StartToMain(fresh);
+		Assert.Contains("opening scenario played", Harness.Log);
+		Assert.Equal(2, Harness.Find<MainSaveData>("MainSaveData").launchCount.intvalue);
+
 		var dir = Harness.LaunchedOnceDataDir();
 		PreviewLabs.PlayerPrefs.SetInt("isUtagePlaying", 1);
 		PreviewLabs.PlayerPrefs.SetString("utagePlayingScenarioName", "memory1");
