@@ -71,9 +71,6 @@ public class FrameAnimationBase : MonoBehaviour {
 		}
 		started = true;
 		yield return new WaitForSeconds (intervalSec);
-		if ( !_isPlaying ) {
-			yield break;
-		}
 		Updater(_sprites[_currentFrame % _sprites.Count]);
 		_currentFrame++;
 		// Without looping, playback stops and rewinds after the last frame; 4 sprites at 0.1 s end
