@@ -463,12 +463,12 @@ public class AdManager : MonoBehaviour
 			if (goal > count)
 				return false;
 			
-			ForceReqchAndReset();
+			ForceReachAndReset();
 			
 			return true;
 		}
 		
-		public void ForceReqchAndReset()
+		public void ForceReachAndReset()
 		{
 			count = 0;
 			

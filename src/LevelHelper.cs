@@ -44,11 +44,11 @@ public class LevelHelper : MonoBehaviour {
 
             int i = -1;
 
-            foreach (var var in needExps)
+            foreach (var needExp in needExps)
             {
                 i += 1;
 
-                if (mainSaveData.experience.intvalue < var)
+                if (mainSaveData.experience.intvalue < needExp)
                 {
                     break;
                 }

@@ -138,11 +138,11 @@ public class MainSaveData : SaveDataManager.PartialStore
                 // LifeCycleManager does not fire.
                 launchCount += 2; // 少し進化したような状態
 
-                var avoidExp = PlayerPrefs.GetInt("debug_poweredNewGame_experience");
+                var poweredExperience = PlayerPrefs.GetInt("debug_poweredNewGame_experience");
         	    PlayerPrefs.SetInt("debug_poweredNewGame_experience", 0);
-                if (avoidExp != 0)
+                if (poweredExperience != 0)
         	    {
-                    experience.intvalue = avoidExp;
+                    experience.intvalue = poweredExperience;
         	    }
         	}
         }

@@ -11,11 +11,11 @@ public class StagingHelper : MonoBehaviour {
 	}
 	public void TurnToFirstGameStatus() {
 	
-		var csma = GameObject.Find("CommonSceneManager").GetComponent<CommonSceneManager>();
+		var csm = GameObject.Find("CommonSceneManager").GetComponent<CommonSceneManager>();
 
 		buttonStateManager.Set(false);
 
-		csma.fader.FadeIn(() => {
+		csm.fader.FadeIn(() => {
 			buttonStateManager.Set(true); //once set true for fadein
 
 			var gsm = GameObject.Find("GameStateManager")
