@@ -118,7 +118,7 @@ public class Fader : MonoBehaviour {
 		iTween.ValueTo(gameObject, iTween.Hash(
 			"from", 0.0f,
 			"to", 1.0f,
-			"time", (fadeSec),
+			"time", fadeSec,
 			"onupdate", "OnFadeHandler",
 			"oncomplete", "iTweenFadeinCompleteHandler"));
 	}
@@ -139,7 +139,7 @@ public class Fader : MonoBehaviour {
 		iTween.ValueTo(gameObject, iTween.Hash(
 			"from", 1.0f,
 			"to", 0.0f,
-			"time", (fadeSec),
+			"time", fadeSec,
 			"onupdate", "OnFadeHandler",
 			"oncomplete", "OnFadeOutCompleteHandler"));
 	}

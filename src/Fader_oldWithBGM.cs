@@ -123,7 +123,7 @@ public class Fader_oldWithBGM : MonoBehaviour {
 		iTween.ValueTo(gameObject, iTween.Hash(
 			"from", 0.0f,
 			"to", 1.0f,
-			"time", (fadeSec),
+			"time", fadeSec,
 			"onupdate", "OnFadeHandler",
 			"oncomplete", "iTweenFadeinCompleteHandler"));
 	}
@@ -148,7 +148,7 @@ public class Fader_oldWithBGM : MonoBehaviour {
 		iTween.ValueTo(gameObject, iTween.Hash(
 			"from", 1.0f,
 			"to", 0.0f,
-			"time", (fadeSec),
+			"time", fadeSec,
 			"onupdate", "OnFadeHandler",
 			"oncomplete", "OnFadeOutCompleteHandler"));
 	}
@@ -159,7 +159,7 @@ public class Fader_oldWithBGM : MonoBehaviour {
 		if (bgmSource != null)
 		{
 			// Volume is the inverse of alpha. For example, alpha 0.25 gives volume 0.75.
-			bgmSource.volume = (1f - value);
+			bgmSource.volume = 1f - value;
 		}
 	}
 

@@ -40,7 +40,7 @@ public class LibraryScreen : MonoBehaviour {
   void Update() {
     // The texture offset comes from Time.time, so scrolling continues from the current time rather
     // than from when the screen opened.
-    if (scrollmode && base.gameObject.activeInHierarchy) {
+    if (scrollmode && gameObject.activeInHierarchy) {
       float y = Time.time * backgroundScrollSpeed;
       backDotPlainRenderer.material.SetTextureOffset("_MainTex", new Vector2(y, y));
     }

@@ -60,7 +60,7 @@ public class MainSaveData : SaveDataManager.PartialStore
         }
         set
         {
-            _launchCount = (value);
+            _launchCount = value;
         }
     }
 
@@ -76,7 +76,7 @@ public class MainSaveData : SaveDataManager.PartialStore
         }
         set
         {
-            _experience = (value);
+            _experience = value;
         }
     }
 

@@ -29,10 +29,7 @@ public class MainSceneManager : MonoBehaviour
 
     IEnumerator LoadCommonScene ()
     {
-        {
-            var async = SceneManager.LoadSceneAsync ("Common", LoadSceneMode.Additive);
-            yield return async;
-        }
+        yield return SceneManager.LoadSceneAsync ("Common", LoadSceneMode.Additive);
         CommonSceneLoaded ();
     }
 

@@ -41,7 +41,7 @@ public class NewsPage : MonoBehaviour {
 		}
 
 		// js呼ぶためにwebオブジェクト作る.
-		this.webViewObject = (new GameObject("WebViewObject")).AddComponent<WebViewObject>();
+		this.webViewObject = new GameObject("WebViewObject").AddComponent<WebViewObject>();
 		this.webViewObject.Init((msg) => {
 			
 			if (msg == "close") {
@@ -57,8 +57,7 @@ public class NewsPage : MonoBehaviour {
 		this.webViewObject.SetMargins (0, 0, 0, 0);
 		this.webViewObject.SetVisibility (false);
 
-		var platform = Application.platform;
-		switch (platform) {
+		switch (Application.platform) {
 			case RuntimePlatform.OSXEditor:
 			case RuntimePlatform.OSXPlayer:
 			case RuntimePlatform.IPhonePlayer:

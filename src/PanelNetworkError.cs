@@ -21,9 +21,7 @@ public class PanelNetworkError : MonoBehaviour {
   /// Only NotReachable counts as offline; any other reachability value is treated as available.
   /// </summary>
   private bool IsNetworkAvairable() {
-    NetworkReachability current = Application.internetReachability;
-
-    switch (current) {
+    switch (Application.internetReachability) {
     case NetworkReachability.ReachableViaLocalAreaNetwork:
     case NetworkReachability.ReachableViaCarrierDataNetwork:
       break;

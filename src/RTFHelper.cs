@@ -39,7 +39,7 @@ public class RTFHelper : MonoBehaviour {
 	public void SetDirection (bool isLeft) {
 		// Keeps the scale size and sets only its sign: positive facing left, negative facing
 		// right.
-		rtf.localScale = new Vector3((Math.Abs(rtf.localScale.x)) * (isLeft ? 1 : -1), rtf.localScale.y, rtf.localScale.z);
+		rtf.localScale = new Vector3(Math.Abs(rtf.localScale.x) * (isLeft ? 1 : -1), rtf.localScale.y, rtf.localScale.z);
 	}
 
 	public void SetDirection (Vector2 newPos) {

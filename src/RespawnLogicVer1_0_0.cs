@@ -74,8 +74,7 @@ public class RespawnLogicVer1_0_0 : RespawnLogic {
     if (firstRespawnProgress) {
       // During the first phase this is the remaining count times the interval, with no boost. With
       // 10 max and 4 spawned at 2 s, the result is 12 s.
-      var sec = (maxCharactor - respawnCount) * firstRespawnIntervalSec;
-      return sec;
+      return (maxCharactor - respawnCount) * firstRespawnIntervalSec;
     } else {
 
       long latestUnixTime = -1;

@@ -93,9 +93,7 @@ public class SaveDataManager : MonoBehaviour
 
     public void Init ()
     {
-        {
-            InitComponent ();
-        }
+        InitComponent ();
         // The automatic Load happens at most once, and at most one autosave coroutine is started.
         if (autoLoad && !autoLoaded) {
             autoLoaded = true;

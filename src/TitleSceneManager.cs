@@ -92,10 +92,7 @@ public class TitleSceneManager : MonoBehaviour
 
     IEnumerator LoadCommonScene ()
     {
-        {
-            var async = SceneManager.LoadSceneAsync ("Common", LoadSceneMode.Additive);
-            yield return async;
-        }
+        yield return SceneManager.LoadSceneAsync ("Common", LoadSceneMode.Additive);
         CommonSceneLoaded ();
     }
 
@@ -203,10 +200,7 @@ public class TitleSceneManager : MonoBehaviour
     {
         // Keeps the loading panel up for at least forceLoadingWait seconds.
         yield return new WaitForSeconds (forceLoadingWait);
-        {
-            var async = SceneManager.LoadSceneAsync ("Main", LoadSceneMode.Additive);
-            yield return async;
-        }
+        yield return SceneManager.LoadSceneAsync ("Main", LoadSceneMode.Additive);
 
         canvasObject.SetActive (false);
 

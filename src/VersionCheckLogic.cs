@@ -32,13 +32,8 @@ public class VersionCheckLogic : ScriptableObject
     /// </summary>
     private string GetAppVersionName_Android()
     {
-        AndroidJavaObject packageInfo = GetPackageInfo();
-
         // バージョン名を取得 
-        string versionName =
-            packageInfo.Get<string>("versionName");
-
-        return versionName;
+        return GetPackageInfo().Get<string>("versionName");
     }
 
     private string GetAppVersionCode_Android()
@@ -71,11 +66,8 @@ public class VersionCheckLogic : ScriptableObject
 
 
         // packageManagerからgetPackageInfoメソッドを実行しオブジェクトを取得  
-        AndroidJavaObject packageInfo
-            = packageManager.Call<AndroidJavaObject>(
+        return packageManager.Call<AndroidJavaObject>(
                     "getPackageInfo", context.Call<string>("getPackageName"), 1);
-
-        return packageInfo;
     }
 
 
