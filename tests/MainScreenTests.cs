@@ -77,7 +77,8 @@ public class MainScreenTests
 		Harness.Until(() => cm.CountExistChara() == 2);
 		Assert.True(Time.time - t > 0.9f);
 		Harness.Until(() => cm.mutant.state == Mutant.State.walk);
-		Harness.Until(() => cm.mutant.state == Mutant.State.wait);
+		// A walk across the 600x800 field at charaWalkSpeed 70 can take over 14 s.
+		Harness.Until(() => cm.mutant.state == Mutant.State.wait, 16);
 		Assert.True(In(rect, cm.mutant.rtfHelper.pos));
 	}
 
